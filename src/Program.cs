@@ -1,0 +1,19 @@
+namespace TalbeVo
+{
+    static class Program
+    {
+        /// <summary>
+        /// Windows Forms and the OCR calls rely on a single-threaded apartment on the UI thread.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            ApplicationConfiguration.Initialize();
+            // Set before any window is created; otherwise the call has no effect.
+            Application.SetHighDpiMode(HighDpiMode.PerMonitorV2);
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new MainForm());
+        }
+    }
+}
