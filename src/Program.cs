@@ -9,8 +9,6 @@ namespace TalbeVo
         static void Main()
         {
             ApplicationConfiguration.Initialize();
-            // Set before any window is created; otherwise the call has no effect.
-            Application.SetHighDpiMode(HighDpiMode.PerMonitorV2);
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new MainForm());

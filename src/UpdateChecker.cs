@@ -10,7 +10,8 @@ namespace TalbeVo
     /// </summary>
     public class UpdateChecker
     {
-        private const string UpdateUrl = "https://updates.example/updates/garveRa.txt";
+        private static readonly string UpdateUrl =
+            Environment.GetEnvironmentVariable("TALBEVO_UPDATE_URL") ?? "https://updates.example/updates/garveRa.txt";
         private const string CurrentVersion = "1.0.0";
 
         /// <summary>

@@ -20,6 +20,14 @@ namespace TalbeVo.Converters
             var wbPart = doc.AddWorkbookPart();
             wbPart.Workbook = new Workbook();
 
+            var stylesPart = wbPart.AddNewPart<WorkbookStylesPart>();
+            stylesPart.Stylesheet = new Stylesheet(
+                new Fonts(new DocumentFormat.OpenXml.Spreadsheet.Font(), new DocumentFormat.OpenXml.Spreadsheet.Font(new Bold())),
+                new Fills(new Fill(new PatternFill { PatternType = PatternValues.None }),
+                          new Fill(new PatternFill { PatternType = PatternValues.Gray125 })),
+                new Borders(new Border()),
+                new CellFormats(new CellFormat(), new CellFormat { FontId = 1, ApplyFont = true }));
+
             var worksheetPart = wbPart.AddNewPart<WorksheetPart>();
             var sheetData = new SheetData();
             worksheetPart.Worksheet = new Worksheet(sheetData);
@@ -81,8 +89,7 @@ namespace TalbeVo.Converters
                 DataType = CellValues.InlineString,
                 InlineString = new InlineString(new Text(text) { Space = SpaceProcessingModeValues.Preserve })
             };
-            // No stylesheet part is added to this workbook, so StyleIndex 1 points to a style that
-            // is not defined here.
+            // Cell format 1 of the workbook's stylesheet is bold.
             if (bold) cell.StyleIndex = 1;
             return new Row(cell) { RowIndex = index };
         }
