@@ -88,6 +88,8 @@ namespace Windows.Media.Ocr
     public sealed class OcrEngine
     {
         private static readonly Dictionary<string, string> TesseractCodes = new() { ["tr"] = "tur", ["en"] = "eng" };
+        private static readonly Lazy<string[]> InstalledCodes =
+            new(() => Tesseract("--list-langs").Split('\n').Skip(1).Select(l => l.Trim()).ToArray());
         private readonly string _code;
         private OcrEngine(string code) => _code = code;
 
@@ -98,8 +100,7 @@ namespace Windows.Media.Ocr
         {
             var primary = language.LanguageTag.Split('-')[0].ToLowerInvariant();
             if (!TesseractCodes.TryGetValue(primary, out var code)) return null;
-            var installed = Tesseract("--list-langs").Split('\n').Skip(1).Select(l => l.Trim());
-            return installed.Contains(code) ? new OcrEngine(code) : null;
+            return InstalledCodes.Value.Contains(code) ? new OcrEngine(code) : null;
         }
 
         public Task<OcrResult> RecognizeAsync(SoftwareBitmap bitmap)
