@@ -3,8 +3,8 @@ using System.Text.RegularExpressions;
 namespace TalbeVo
 {
     /// <summary>
-    /// Post-processing for recognised Turkish text; every replacement is a plain substring replace,
-    /// so a pattern also matches inside longer words.
+    /// Post-processing for recognised Turkish text; a correction pattern also matches inside longer
+    /// words unless it ends in \b.
     /// </summary>
     static class TextFixer
     {
@@ -35,7 +35,7 @@ namespace TalbeVo
                 ("edervarsa","eder varsa"),
                 ("afâkını","afakını"),("hayâsızca","hayasızca"),
                 ("vadettiği","vaadettiği"),
-                ("kükre","kükremiş"),("bendimi","bendimi"),
+                (@"kükre\b","kükremiş"),("bendimi","bendimi"),
                 ("serhaddim","serhaddim"),
                 ("mabedimin","mabedimin"),("nâmahrem","nâmahrem"),
                 ("Fışkırır","Fışkırır"),("Ruh•i","Ruh-i"),("ruh•i","ruh-i"),
@@ -45,7 +45,7 @@ namespace TalbeVo
             // Pairs whose two sides are equal are skipped; order matters, because an earlier
             // replacement can create text a later pattern then matches.
             foreach (var (bad, good) in fixes)
-                if (bad != good) s = s.Replace(bad, good);
+                if (bad != good) s = Regex.Replace(s, bad, good);
 
             // Başlangıçtaki OCR "1" → "I" (artık gerçek kelime başı düzeltmeleri)
             s = Regex.Replace(s, @"(^|\s)1([a-zçğıöşü]{2,})", "$1I$2");

@@ -51,6 +51,7 @@ public class TextFixerTests
     [Theory]
     [InlineData("O\\'nun \\\"adı\\\" var\\...", "O'nun \"adı\" var...")]
     [InlineData("bır gün", "bir gün")]
+    [InlineData("kükre sel, kükremiş sel, kükreyen aslan", "kükremiş sel, kükremiş sel, kükreyen aslan")]
     [InlineData("1stanbul ve a1bc", "Istanbul ve a1bc")]
     [InlineData("  a   b\t\t c ", "a b c")]
     public void Fix_applies_the_correction_rules(string input, string expected) =>
