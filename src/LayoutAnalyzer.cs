@@ -5,16 +5,13 @@ namespace TalbeVo
     {
         public static List<OcrBlock> Analyze(List<OcrLine> lines)
         {
-            var blocks = new List<OcrBlock>();
-            if (lines.Count == 0) return blocks;
+            if (lines.Count == 0) return new List<OcrBlock>();
 
             // The rightmost line edge stands in for page width, so the column search only spans
             // the area that holds text.
             double pageWidth = lines.Max(l => l.Right);
             var ordered = DetectColumns(lines, pageWidth);
-            foreach (var b in GroupIntoBlocks(ordered))
-                blocks.Add(b);
-            return blocks;
+            return GroupIntoBlocks(ordered);
         }
 
         /// <summary>Tahmini orta boşluğu bulup varsa çift sütun birleştirmesi yapar;
@@ -71,7 +68,7 @@ namespace TalbeVo
         /// olanları tek satırda gösterir.</summary>
         private static List<OcrLine> MergeTwoColumns(List<OcrLine> left, List<OcrLine> right)
         {
-            var avgH = (left.Concat(right)).Average(l => l.H);
+            var avgH = left.Concat(right).Average(l => l.H);
             // A right line pairs with a left line only if their tops differ by less than 0.8 of
             // the average line height.
             double tol = avgH * 0.8;
